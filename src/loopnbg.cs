@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/* Attach this script to any game-object you want to loop only infront of the camera. */
+
+public class loopnbg : MonoBehaviour
+{
+    private BoxCollider2D bx2d;
+    private float len;
+
+    // Use this for initialization
+    void Start ()
+    {
+        bx2d = GetComponent<BoxCollider2D>();
+        len = bx2d.size.x;
+	}
+	
+	// Update is called once per frame
+	void Update ()
+    {
+		// Past one collider width left of the origin, the object jumps 2*len right. With len 20, x
+		// = -20.1 becomes 19.9, which suits two copies placed end to end.
+		if(transform.position.x < -len)
+        {
+            loopBg();
+        }
+	}
+
+    void loopBg()
+    {
+        Vector2 repos = new Vector2(len*2f,0);
+        transform.position = (Vector2)transform.position + repos;
+    }
+}
