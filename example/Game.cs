@@ -191,15 +191,17 @@ public static class Game
             var bird = Touchable<BirdController>("Bird", null, -2, 0, -1);
             bird.Bird = bird.gameObject;
             bird.TapImage = Make("TapImage");
+            bird.sp = Sprites("bird", 10);
             bird.gameObject.AddComponent<Rigidbody2D>();
             bird.gameObject.AddComponent<Animator>();
             bird.gameObject.AddComponent<SpriteRenderer>();
+            Sprite[] backgrounds = Sprites("background", 9), grounds = Sprites("ground", 8);
             for (int k = 1; k <= 2; k++)
             {
-                GameObject bg = Scroller("Background" + k, 20 * k - 20, 0, 10);
+                GameObject bg = Scroller("Background" + k, 20 * k - 20, 0, 10, backgrounds, false);
                 Touchable<ObstacleMgmt>("Pipe" + k, bg, 4);
                 Touchable<DimTrigMgmt>("Gem" + k, bg, -4, 2).gameObject.AddComponent<SpriteRenderer>().sprite = new Sprite { name = "gem" };
-                Scroller("Ground" + k, 20 * k - 20, -4.5f, 5);
+                Scroller("Ground" + k, 20 * k - 20, -4.5f, 5, grounds, true);
             }
             gc.newRecTxt.gameObject.SetActive(false);
             gc.Gamenm.SetActive(false);
@@ -243,9 +245,10 @@ public static class Game
     static Sprite[] Sprites(string name, int count) => Enumerable.Range(0, count).Select(i => new Sprite { name = name + i }).ToArray();
 
     // A background or ground copy, 20 wide, that loops in front of the camera.
-    static GameObject Scroller(string name, float x, float y, float z)
+    static GameObject Scroller(string name, float x, float y, float z, Sprite[] sprites, bool ground)
     {
         var loop = Touchable<loopnbg>(name, null, x, y, z);
+        (loop.sp, loop.isGround) = (sprites, ground);
         loop.GetComponent<BoxCollider2D>().size = new Vector2(20, 10);
         loop.gameObject.AddComponent<SpriteRenderer>();
         return loop.gameObject;

@@ -16,6 +16,8 @@ public class BirdController : MonoBehaviour
     public GameObject Bird;
     public float goUp = 200f;
     public GameObject TapImage;
+    //bird sprites, one a level
+    public Sprite[] sp;
 
     // Use this for initialization
     void Start()
@@ -26,6 +28,7 @@ public class BirdController : MonoBehaviour
 
         rb2d = Bird.GetComponent<Rigidbody2D>();
         anim = Bird.GetComponent<Animator>();
+        Bird.GetComponent<SpriteRenderer>().sprite = sp[LvlMgmt.spriteCount];
 
         if (!isFly)
         {

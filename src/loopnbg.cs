@@ -6,12 +6,16 @@ public class loopnbg : MonoBehaviour
 {
     private BoxCollider2D bx2d;
     private float len;
+    //background or ground sprites, picked by the level chosen in LvlMgmt
+    public Sprite[] sp;
+    public bool isGround;
 
     // Use this for initialization
     void Start ()
     {
         bx2d = GetComponent<BoxCollider2D>();
         len = bx2d.size.x;
+        GetComponent<SpriteRenderer>().sprite = sp[isGround ? LvlMgmt.grndCount : LvlMgmt.bgCount];
 	}
 	
 	// Update is called once per frame
