@@ -103,6 +103,7 @@ public static class Game
             Console.WriteLine("  " + o.name + (text != null ? " \"" + text + "\"" : "")
                 + (o.GetComponent<SpriteRenderer>()?.sprite is Sprite s ? " [" + s.name + "]" : "")
                 + (image != null ? " (" + image.width + " x " + image.height + ")" : "")
+                + (o.GetComponent<Collider2D>() != null ? " at x " + t.position.x.ToString("0.00", CultureInfo.InvariantCulture) : "")
                 + (alpha < 1 ? " alpha " + alpha.ToString("0.00", CultureInfo.InvariantCulture) : ""));
         }
         var sounds = new List<string>();

@@ -21,6 +21,11 @@ public class loopnbg : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
+        // Moves left at GCScript's scrollspeed while the bird flies, carrying the pipes and gems on it.
+        if (BirdController.isFly)
+        {
+            transform.position += new Vector3(GCScript.gcs.scrollspeed * Time.deltaTime, 0, 0);
+        }
 		// Past one collider width left of the origin, the object jumps 2*len right. With len 20, x
 		// = -20.1 becomes 19.9, which suits two copies placed end to end.
 		if(transform.position.x < -len)

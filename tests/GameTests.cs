@@ -53,4 +53,26 @@ public class GameTests
         Play("tap BG0");
         Assert.Equal(new[] { "bird0", "background0", "ground0", "background0", "ground0" }, Shown());
     }
+
+    [Fact]
+    public void BackgroundAndGroundScrollWhileTheBirdFlies()
+    {
+        static float[] Xs() => Object.FindObjectsOfType<loopnbg>().Select(l => l.transform.position.x).ToArray();
+        Game.Open(2);
+        Play("wait 2");
+        Assert.Equal(new[] { 0f, 0f, 20f, 20f }, Xs());
+
+        Play("tap Bird");
+        float[] flying = Xs();
+        Play("wait 10");
+        Assert.All(Xs().Zip(flying), x => Assert.Equal(x.Second - 15, x.First, 0.01));
+        Play("wait 4");
+        float[] looped = Xs();
+        Assert.True(looped[0] > 18 && looped[0] - looped[2] is > 19.99f and < 20.01f);
+
+        Play("hit");
+        float[] dead = Xs();
+        Play("wait 2");
+        Assert.Equal(dead, Xs());
+    }
 }
