@@ -36,7 +36,7 @@ public static class Game
     {
         string[] words = line.Trim().Split(' ', 2);
         string arg = words.Length > 1 ? words[1].Trim() : "";
-        GameObject target = OnScreen(words[0] == "hit" ? "Bird" : arg);
+        GameObject target = OnScreen(arg);
         GameObject bird = OnScreen("Bird");
         int frames = 1;
         switch (words[0])

@@ -72,6 +72,7 @@ namespace UnityEngine
                     Destroy(child.gameObject);
                 foreach (Component c in go.components.ToArray())
                     Destroy(c);
+                go.transform.SetParent(null);
                 Engine.objects.Remove(go);
             }
             else if (obj is Component c)
