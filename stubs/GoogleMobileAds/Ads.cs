@@ -21,10 +21,7 @@ namespace GoogleMobileAds.Api
     public enum AdSize { SmartBanner }
     public enum AdPosition { Bottom }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
     public class Reward : EventArgs
     {
