@@ -144,8 +144,10 @@ public static class Game
                 GameObject panel = Make("Level" + i, slider, 15.29f * i);
                 levels.Add(Touchable<LvlMgmt>("BG" + i, panel));
                 if (i > 0)
+                {
                     levels.Add(Touchable<LvlMgmt>("Lock", panel, 0, 0, -1));
-                ls.locklvl[i] = i > 0 ? levels[^1].gameObject : null;
+                    ls.locklvl[i] = levels[^1].gameObject;
+                }
             }
             var cost = Add<TextMesh>("uLockCostTxt", popup);
             var popupName = Add<TextMesh>("PopupLvlNm", popup);

@@ -15,7 +15,6 @@ namespace UnityEngine
         public static Action<int> Build;
         internal static readonly List<GameObject> objects = new();
         internal static readonly List<MonoBehaviour> behaviours = new();
-        internal static readonly HashSet<MonoBehaviour> awoken = new(), started = new();
         internal static readonly List<(MonoBehaviour target, string method, float at)> invokes = new();
         internal static readonly HashSet<KeyCode> keys = new();
         internal static int? load;
@@ -28,8 +27,8 @@ namespace UnityEngine
         public static bool Frame()
         {
             Time.time += Time.deltaTime;
-            Each(awoken.Add, "Awake");
-            Each(started.Add, "Start");
+            Each(b => !b.awoken && (b.awoken = true), "Awake");
+            Each(b => !b.started && (b.started = true), "Start");
             Each(b => b.enabled, "Update");
             foreach (var due in invokes.ToArray())
                 if (due.at <= Time.time && invokes.Remove(due) && due.target != null)
@@ -143,6 +142,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
+        internal bool awoken, started;
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
         public void CancelInvoke() => Engine.invokes.RemoveAll(i => ReferenceEquals(i.target, this));
 
