@@ -68,7 +68,8 @@ public class AdMgmt : MonoBehaviour
 
         InitializeAd();
 
-        //Request Banner
+        //Request Banner, after the previous one is taken off the screen
+        bv?.Destroy();
         bv = new BannerView(BannerAdUnitId, AdSize.SmartBanner, AdPosition.Bottom);
 
         // Create an empty ad request.
@@ -94,7 +95,8 @@ public class AdMgmt : MonoBehaviour
     {
         IntrestialAdUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
 
-        //Request Intrestial
+        //Request Intrestial, after the previous one is released
+        this.Ia?.Destroy();
         this.Ia = new InterstitialAd(IntrestialAdUnitId);
 
         // Called when an ad request has successfully loaded.
@@ -149,9 +151,10 @@ public class AdMgmt : MonoBehaviour
 
     public void HandleOnAdFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        // Banner and interstitial share this handler, so a failure from either one destroys the
-        // current interstitial.
-        this.Ia.Destroy();
+        // Banner and interstitial share this handler; only the current interstitial's own failure
+        // destroys it.
+        if (sender == this.Ia)
+            this.Ia.Destroy();
     }
 
     public void HandleOnAdOpened(object sender, EventArgs args)
@@ -182,8 +185,9 @@ public class AdMgmt : MonoBehaviour
 
     public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
-        // Retries at once, so a video is ready for the next request.
-        this.RequestRewardedAd();
+        // Retries after 30 seconds, so that with no network or no fill the requests do not follow
+        // one another without pause.
+        this.Invoke("RequestRewardedAd", 30f);
     }
 
     public void HandleRewardBasedVideoOpened(object sender, EventArgs args) { }

@@ -260,8 +260,8 @@ public class GCScript : MonoBehaviour {
             //Uri class
             AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
 
-            //uri object to the image stored in phone
-            AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", path);
+            //uri object to the image stored in phone, with its file scheme
+            AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + path);
 
             //put image
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);

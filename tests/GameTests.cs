@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -13,7 +14,11 @@ using Object = UnityEngine.Object;
 // scenes and commands.
 public class GameTests
 {
-    public GameTests() => Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+    public GameTests()
+    {
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        MobileAds.Offline = false;
+    }
 
     // Runs a player's commands and returns what they printed.
     static string Play(params string[] commands)
@@ -48,6 +53,15 @@ public class GameTests
         PlayerPrefs.SetInt("Dimond", 40);
         AdMgmt.Am.ShowRewardedAd();
         Assert.Equal(50, PlayerPrefs.GetInt("Dimond"));
+
+        // With no network the next video's failed load is retried, but not without pause.
+        MobileAds.Offline = true;
+        AdMgmt.Am.ShowRewardedAd();
+        Assert.Equal(1, Play("wait 20").Split("failed to load").Length - 1);
+        MobileAds.Offline = false;
+        Play("wait 20");
+        AdMgmt.Am.ShowRewardedAd();
+        Assert.Equal(70, PlayerPrefs.GetInt("Dimond"));
     }
 
     [Fact]
@@ -115,7 +129,7 @@ public class GameTests
     {
         Game.Open(2);
         Play("tap Bird", "hit", "wait 2");
-        Assert.Contains(Application.persistentDataPath + "/Screenshot.png", Play("click Share"));
+        Assert.Contains("STREAM = file://" + Application.persistentDataPath + "/Screenshot.png", Play("click Share"));
         Assert.Contains("ad: interstitial", Play("click Btn"));
         Assert.Equal(1, Scene);
 
@@ -132,6 +146,7 @@ public class GameTests
         Assert.False(Shown("LeftArrow"));
         string shown = Play(Enumerable.Repeat("tap RightArrow", 9).ToArray());
         Assert.Equal(9, shown.Split("ad: interstitial").Length - 1);
+        Assert.Single(BannerView.Showing);
         Assert.Equal("Candy Land", TextOf("LvlName"));
         Assert.Equal(0, Game.OnScreen("BG9").transform.position.x, 0.01);
         Assert.False(Shown("RightArrow"));

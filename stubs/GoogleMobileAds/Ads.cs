@@ -1,12 +1,17 @@
 // Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api), an ad service that cannot be reached
-// here. There is no network: an ad loads at once, and a shown ad prints a line and raises its events.
+// here. There is no network: an ad loads at once, or with Offline set fails a frame later, and a shown
+// ad prints a line and raises its events.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
+        /// <summary>Set by a test: every load fails, as on a device with no network.</summary>
+        public static bool Offline;
+
         public static void Initialize(string appId) { }
     }
 
@@ -37,11 +42,20 @@ namespace GoogleMobileAds.Api
         bool loaded;
 
         public bool IsLoaded() => loaded;
-        public void Destroy() => loaded = false;
+        public virtual void Destroy() => loaded = false;
 
         protected void Load()
         {
-            loaded = true;
+            loaded = !MobileAds.Offline;
+            if (!loaded)
+            {
+                Engine.Later(() =>
+                {
+                    Console.WriteLine("ad: " + GetType().Name + " failed to load");
+                    OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
+                });
+                return;
+            }
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
@@ -60,9 +74,17 @@ namespace GoogleMobileAds.Api
 
     public class BannerView : Ad
     {
+        /// <summary>The banners on screen: shown and not yet destroyed.</summary>
+        public static readonly List<BannerView> Showing = new();
         public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
         public void LoadAd(AdRequest request) => Load();
-        public void Show() { }
+        public void Show() => Showing.Add(this);
+
+        public override void Destroy()
+        {
+            base.Destroy();
+            Showing.Remove(this);
+        }
     }
 
     public class InterstitialAd : Ad

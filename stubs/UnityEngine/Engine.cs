@@ -16,9 +16,13 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new();
         internal static readonly List<MonoBehaviour> behaviours = new();
         internal static readonly List<(MonoBehaviour target, string method, float at)> invokes = new();
+        internal static readonly List<Action> later = new();
         internal static readonly HashSet<KeyCode> keys = new();
         internal static int? load;
         internal static int scene;
+
+        /// <summary>Runs the action during the next frame, as a service's answer that comes later.</summary>
+        public static void Later(Action action) => later.Add(action);
 
         /// <summary>The key is down during the next frame.</summary>
         public static void Press(KeyCode key) => keys.Add(key);
@@ -33,6 +37,9 @@ namespace UnityEngine
             foreach (var due in invokes.ToArray())
                 if (due.at <= Time.time && invokes.Remove(due) && due.target != null)
                     due.target.Call(due.method);
+            Action[] answers = later.ToArray();
+            later.Clear();
+            Array.ForEach(answers, a => a());
             keys.Clear();
             if (load == null)
                 return false;
