@@ -47,16 +47,14 @@ namespace GoogleMobileAds.Api
         protected void Load()
         {
             loaded = !MobileAds.Offline;
-            if (!loaded)
-            {
+            if (loaded)
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            else
                 Engine.Later(() =>
                 {
                     Console.WriteLine("ad: " + GetType().Name + " failed to load");
                     OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
                 });
-                return;
-            }
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         // A loaded ad plays once: it opens, does what its type does, and closes unloaded.

@@ -31,15 +31,15 @@ namespace UnityEngine
         public static bool Frame()
         {
             Time.time += Time.deltaTime;
+            Action[] answers = later.ToArray();
+            later.Clear();
+            Array.ForEach(answers, a => a());
             Each(b => !b.awoken && (b.awoken = true), "Awake");
             Each(b => !b.started && (b.started = true), "Start");
             Each(b => b.enabled, "Update");
             foreach (var due in invokes.ToArray())
                 if (due.at <= Time.time && invokes.Remove(due) && due.target != null)
                     due.target.Call(due.method);
-            Action[] answers = later.ToArray();
-            later.Clear();
-            Array.ForEach(answers, a => a());
             keys.Clear();
             if (load == null)
                 return false;
