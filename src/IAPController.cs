@@ -13,7 +13,7 @@ public class IAPController : MonoBehaviour
         {
             Blank.SetActive(true);
         }
-        else if(Input.GetKeyDown(KeyCode.Escape) && Blank.gameObject.activeInHierarchy)
+        else if(Input.GetKeyDown(KeyCode.Escape) && Blank.activeInHierarchy)
         {
             Blank.SetActive(false);
         }

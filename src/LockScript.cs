@@ -45,7 +45,7 @@ public class LockScript : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             // Escape returns to the previous build index.
-            SceneManager.LoadScene(UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex - 1);
+            SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex - 1);
         }
     }
 
