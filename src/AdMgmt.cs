@@ -204,11 +204,8 @@ public class AdMgmt : MonoBehaviour
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
-        string type = args.Type;
-        double amount = args.Amount;
-
         // A fractional amount is truncated toward zero, so 2.9 becomes 2.
-        int Amt = (int)amount;
+        int Amt = (int)args.Amount;
         int AvlD = 0;
 
         // Adds the reward to the stored gem count, and a missing key counts as 0. With 40 stored
